@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// カメラの可動範囲を描画するスクリプト.
+/// </summary>
+public class CameraRange : MonoBehaviour
+{
+}

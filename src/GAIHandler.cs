@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GAIHandler
+{
+    public GAIHandler()
+    {
+    }
+}
