@@ -1,3 +1,4 @@
+using Util;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
