@@ -168,7 +168,7 @@ public static class Utils
     }
     public static void WriteStreamChar(System.IO.Stream s, char v)
     {
-        s.Write(System.BitConverter.GetBytes(v), 0, Marshal.SizeOf(v));
+        s.Write(System.BitConverter.GetBytes(v), 0, sizeof(char));
     }
     public static void WriteStreamShort(System.IO.Stream s, short v)
     {
