@@ -2,7 +2,8 @@
 // Initialize registers the assets' goods. BuyItem of an unknown id throws; a known market good opens the store
 // screen, which answers unpaid (OnMarketPurchaseCancelled) a frame later, so the purchase is pending meanwhile.
 // Only the host's own StoreInventory.GiveItem raises a balance (OnGoodBalanceChanged). A give of the pending good
-// settles that purchase as paid: the screen closes without a cancel and OnMarketPurchase comes before the balance.
+// settles that purchase as paid: the screen closes without a cancel and OnMarketPurchase comes before the balance;
+// a give of another good leaves the purchase pending.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -82,15 +83,15 @@ namespace Soomla.Store {
 
 	public static class StoreInventory {
 		static readonly Dictionary<string, int> balances = new Dictionary<string, int>();
-		/// <summary>The host's view: the market good whose purchase the store screen is showing, or null.</summary>
-		public static PurchasableVirtualItem Pending { get; private set; }
+		/// <summary>The market good whose purchase the store screen is showing, or null.</summary>
+		static PurchasableVirtualItem pending;
 		static GameObject screen;
 
 		/// <summary>Throws for an id the store does not hold or while another purchase is pending.</summary>
 		public static void BuyItem(string itemId) {
 			VirtualGood good = Find(itemId);
-			if (Pending != null) { throw new InvalidOperationException("Store stand-in: a purchase is pending."); }
-			Pending = good;
+			if (pending != null) { throw new InvalidOperationException("Store stand-in: a purchase is pending."); }
+			pending = good;
 			screen = new GameObject("StoreScreen");
 			UnityEngine.Object.DontDestroyOnLoad(screen);
 			screen.AddComponent<StoreScreen>();
@@ -100,7 +101,7 @@ namespace Soomla.Store {
 		/// settles that purchase as paid.</summary>
 		public static void GiveItem(string itemId, int amount) {
 			VirtualGood good = Find(itemId);
-			if (Pending == good) {
+			if (pending == good) {
 				Close();
 				StoreEvents.MarketPurchase(good);
 			}
@@ -111,7 +112,7 @@ namespace Soomla.Store {
 
 		/// <summary>The store screen's answer: the user left without paying.</summary>
 		internal static void AnswerUnpaid() {
-			PurchasableVirtualItem item = Pending;
+			PurchasableVirtualItem item = pending;
 			Close();
 			if (item != null) { StoreEvents.MarketPurchaseCancelled(item); }
 		}
@@ -122,11 +123,11 @@ namespace Soomla.Store {
 			return good;
 		}
 		static void Close() {
-			Pending = null;
+			pending = null;
 			if (screen != null) { UnityEngine.Object.Destroy(screen); }
 			screen = null;
 		}
-		internal static void Clear() { balances.Clear(); Pending = null; screen = null; }
+		internal static void Clear() { balances.Clear(); pending = null; screen = null; }
 	}
 
 	/// <summary>The market's purchase screen over the game: it answers in the frame after it opened.</summary>
