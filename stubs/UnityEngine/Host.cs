@@ -75,6 +75,7 @@ namespace UnityEngine {
 		/// <summary>One frame: Start, physics, Update, Invoke, coroutines, LateUpdate, visibility, OnGUI,
 		/// then the destroys and scene load that were asked for.</summary>
 		public static void Frame() {
+			DestroyDue();
 			inFrame = true;
 			try {
 				Time.BeginFrame();
@@ -94,10 +95,7 @@ namespace UnityEngine {
 				Renderer.UpdateVisibility();
 				GUI.BeginFrame();
 				foreach (MonoBehaviour mb in Live().Where(m => m.started).ToArray()) { if (mb.live) { Message(mb, "OnGUI", null, true); } }
-				foreach (PendingDestroy d in destroyQueue.Where(d => d.due <= Time.time + 1e-5f).ToArray()) {
-					destroyQueue.Remove(d);
-					DestroyNow(d.target);
-				}
+				DestroyDue();
 				Input.EndFrame();
 			} finally { inFrame = false; }
 			if (pendingLevel != null) { string level = pendingLevel; pendingLevel = null; LoadLevelNow(level); }
@@ -222,6 +220,14 @@ namespace UnityEngine {
 
 		internal static void QueueDestroy(Object obj, float delay) {
 			if (Object.Alive(obj)) { destroyQueue.Add(new PendingDestroy { target = obj, due = Time.time + delay }); }
+		}
+		/// <summary>At the end of a frame, and before the next one for what was asked between frames (a scene
+		/// load's Awake, say), so such objects never Start.</summary>
+		static void DestroyDue() {
+			foreach (PendingDestroy d in destroyQueue.Where(d => d.due <= Time.time + 1e-5f).ToArray()) {
+				destroyQueue.Remove(d);
+				DestroyNow(d.target);
+			}
 		}
 		static void DestroyNow(Object obj) {
 			if (!Object.Alive(obj)) { return; }
