@@ -115,11 +115,12 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Brings the object and its children in line with their active and enabled state: Awake once
-		/// when first active, OnEnable/OnDisable on changes, coroutines stopped when inactive.</summary>
+		/// when first active, OnEnable/OnDisable on changes, coroutines stopped when inactive. During a Build it
+		/// waits for the Build's end.</summary>
 		internal static void Refresh(GameObject root) {
-			if (root == null || root.destroyed) { return; }
+			if (root == null || root.destroyed || building > 0) { return; }
 			foreach (GameObject go in Hierarchy(root).ToArray()) {
-				bool active = go.activeInHierarchy && !go.prefab && building == 0;
+				bool active = go.activeInHierarchy && !go.prefab;
 				foreach (Component c in go.components.ToArray()) {
 					if (c.destroyed) { continue; }
 					if (active && !c.awoken) {
