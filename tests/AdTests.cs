@@ -208,8 +208,6 @@ public class AdTests : World {
 		public readonly ConcurrentQueue<string> requests = new();
 
 		public Server() {
-			// xunit holds pool threads: on a small machine HTTP would wait for new ones.
-			ThreadPool.SetMinThreads(16, 16);
 			listener.Start();
 			Environment.SetEnvironmentVariable("HTTP_PROXY", "http://" + listener.LocalEndpoint);
 			new Thread(Serve) { IsBackground = true }.Start();

@@ -1,10 +1,11 @@
 // Stand-ins for UnityEngine's WWW (a real HTTP GET through HttpClient; HTTP_PROXY, read per request, may point
 // it at a server on this machine), Texture2D (size read from PNG or JPEG bytes), Sprite and UI.Image.
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
+using System.Threading;
 
 namespace UnityEngine {
 	public sealed class WWW {
@@ -12,23 +13,26 @@ namespace UnityEngine {
 		byte[] data;
 		string failure;
 
-		/// <summary>Starts the GET at once; a coroutine that yields this waits until it is done.</summary>
+		/// <summary>Starts the GET at once on a thread of its own; a coroutine that yields this waits until it is done.</summary>
 		public WWW(string url) {
 			this.url = url;
-			Task.Run(async () => {
-				try {
-					string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY") ?? Environment.GetEnvironmentVariable("http_proxy");
-					var handler = new HttpClientHandler { UseProxy = proxy != null, Proxy = proxy == null ? null : new WebProxy(proxy) };
-					using (var client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(30) })
-					using (HttpResponseMessage response = await client.GetAsync(url)) {
-						data = await response.Content.ReadAsByteArrayAsync();
-						if (!response.IsSuccessStatusCode) { failure = (int)response.StatusCode + " " + response.ReasonPhrase; }
-					}
-				} catch (Exception e) {
-					failure = e.InnerException?.Message ?? e.Message;
+			new Thread(Get) { IsBackground = true }.Start();
+		}
+		void Get() {
+			try {
+				string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY") ?? Environment.GetEnvironmentVariable("http_proxy");
+				var handler = new HttpClientHandler { UseProxy = proxy != null, Proxy = proxy == null ? null : new WebProxy(proxy) };
+				using (var client = new HttpClient(handler) { Timeout = TimeSpan.FromSeconds(30) })
+				using (HttpResponseMessage response = client.Send(new HttpRequestMessage(HttpMethod.Get, url)))
+				using (var body = new MemoryStream()) {
+					response.Content.ReadAsStream().CopyTo(body);
+					data = body.ToArray();
+					if (!response.IsSuccessStatusCode) { failure = (int)response.StatusCode + " " + response.ReasonPhrase; }
 				}
-				done = true;
-			});
+			} catch (Exception e) {
+				failure = e.InnerException?.Message ?? e.Message;
+			}
+			done = true;
 		}
 		public string url { get; }
 		public bool isDone { get { return done; } }
