@@ -25,11 +25,11 @@ namespace UnityEngine {
 		public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
 		/// <summary>Run by the host after LateUpdate: sends OnBecameVisible when any enabled camera sees the
-		/// bounds and OnBecameInvisible when none does any more.</summary>
+		/// bounds of an enabled renderer and OnBecameInvisible when none does any more.</summary>
 		internal static void UpdateVisibility() {
 			Camera[] cameras = Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-			foreach (Renderer r in Object.FindObjectsOfType<Renderer>().Where(r => r.enabled)) {
-				bool now = cameras.Any(c => r.SeenBy(c));
+			foreach (Renderer r in Object.FindObjectsOfType<Renderer>()) {
+				bool now = r.enabled && cameras.Any(c => r.SeenBy(c));
 				if (now == r.visible) { continue; }
 				r.visible = now;
 				Host.Notify(r.gameObject, now ? "OnBecameVisible" : "OnBecameInvisible", null);
