@@ -1,7 +1,12 @@
-// Stand-in for the FelloPush push service (declarations; behaviour to come).
+// Stand-in for the FelloPush push service: plain, the device's notification switch (on until turned off).
 using UnityEngine;
 
 public class FelloPush : MonoBehaviour {
-	public bool IsNotificationsEnabled() { throw new System.NotImplementedException(); }
-	public void SetNotificationsEnabled(bool enabled) { throw new System.NotImplementedException(); }
+	bool notificationsEnabled = true;
+
+	public bool IsNotificationsEnabled() { return notificationsEnabled; }
+	public void SetNotificationsEnabled(bool enabled) {
+		notificationsEnabled = enabled;
+		Debug.Log("FelloPush notifications " + (enabled ? "on" : "off"));
+	}
 }
