@@ -77,7 +77,7 @@ namespace UnityEngine {
 		public static int vSyncCount = 1;
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Warning, Log, Exception }
 
 	/// <summary>Writes to the console and keeps what was logged for the host to read.</summary>
 	public static class Debug {

@@ -89,8 +89,5 @@ namespace UnityEngine {
 		public static GameObject Find(string name) {
 			return Host.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) {
-			return Host.SceneObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
-		}
 	}
 }

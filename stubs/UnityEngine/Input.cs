@@ -8,51 +8,43 @@ namespace UnityEngine {
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
 
 	public struct Touch {
-		public int fingerId;
 		public Vector2 position;
-		public Vector2 deltaPosition;
 		public TouchPhase phase;
 	}
 
 	public static class Input {
 		static Vector3 mouse;
-		static readonly bool[] held = new bool[3], down = new bool[3], up = new bool[3];
+		static readonly bool[] down = new bool[3], up = new bool[3];
 		static Touch[] touchList = new Touch[0];
-		static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>(), keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> keysUp = new HashSet<KeyCode>();
 
 		public static Vector3 mousePosition { get { return mouse; } }
-		public static bool GetMouseButton(int button) { return held[button]; }
 		public static bool GetMouseButtonDown(int button) { return down[button]; }
 		public static bool GetMouseButtonUp(int button) { return up[button]; }
 		public static int touchCount { get { return touchList.Length; } }
 		public static Touch[] touches { get { return touchList.ToArray(); } }
-		public static Touch GetTouch(int index) { return touchList[index]; }
-		public static bool GetKey(KeyCode key) { return keysHeld.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 		public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
 
 		/// <summary>The host's: moves the mouse (screen pixels, y from the bottom).</summary>
 		public static void SetMousePosition(Vector3 position) { mouse = position; }
 		/// <summary>The host's: the button goes down in the next frame.</summary>
-		public static void PressMouse(int button = 0) { down[button] = held[button] = true; }
+		public static void PressMouse(int button = 0) { down[button] = true; }
 		/// <summary>The host's: the button comes up in the next frame.</summary>
-		public static void ReleaseMouse(int button = 0) { up[button] = true; held[button] = false; }
+		public static void ReleaseMouse(int button = 0) { up[button] = true; }
 		/// <summary>The host's: the fingers on the screen in the next frame.</summary>
 		public static void SetTouches(params Touch[] fingers) { touchList = fingers; }
-		public static void PressKey(KeyCode key) { keysHeld.Add(key); keysDown.Add(key); }
-		public static void ReleaseKey(KeyCode key) { keysHeld.Remove(key); keysUp.Add(key); }
+		/// <summary>The host's: the key comes up in the next frame.</summary>
+		public static void ReleaseKey(KeyCode key) { keysUp.Add(key); }
 
 		/// <summary>Down/up and touches last one frame.</summary>
 		internal static void EndFrame() {
 			for (int i = 0; i < 3; i++) { down[i] = up[i] = false; }
-			keysDown.Clear(); keysUp.Clear();
+			keysUp.Clear();
 			touchList = new Touch[0];
 		}
 		internal static void Reset() {
 			EndFrame();
 			mouse = Vector3.zero;
-			for (int i = 0; i < 3; i++) { held[i] = false; }
-			keysHeld.Clear();
 		}
 	}
 

@@ -65,7 +65,6 @@ namespace UnityEngine {
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInChildren<T>() { return go.GetComponentsInChildren<T>().FirstOrDefault(); }
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) {
 			go.SendMessage(methodName, value, options);
 		}
@@ -97,12 +96,9 @@ namespace UnityEngine {
 		}
 		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(c => c.owner == this && c.routine == routine); }
 		public void StopCoroutine(string methodName) { Host.StopCoroutines(c => c.owner == this && c.methodName == methodName); }
-		public void StopAllCoroutines() { Host.StopCoroutines(c => c.owner == this); }
 		public void Invoke(string methodName, float time) { Host.invokes.Add(new Host.Invocation { owner = this, methodName = methodName, due = Time.time + time }); }
 		public void CancelInvoke() { Host.invokes.RemoveAll(i => i.owner == this); }
 		public void CancelInvoke(string methodName) { Host.invokes.RemoveAll(i => i.owner == this && i.methodName == methodName); }
-		public bool IsInvoking(string methodName) { return Host.invokes.Any(i => i.owner == this && i.methodName == methodName); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class ScriptableObject : Object {

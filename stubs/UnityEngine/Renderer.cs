@@ -6,22 +6,18 @@ namespace UnityEngine {
 	public class Material : Object {
 		public Color color = Color.white;
 		public int renderQueue = 2000;
-		public Material() { }
-		public Material(Material source) { name = source.name; color = source.color; renderQueue = source.renderQueue; }
 	}
 
 	public class Renderer : Component {
 		public bool enabled = true;
-		public Material sharedMaterial;
 		Material instance;
 		bool visible;
 
-		/// <summary>This renderer's own copy of its shared material, made on first use.</summary>
+		/// <summary>This renderer's own material, made on first use.</summary>
 		public Material material {
-			get { return instance ?? (instance = sharedMaterial == null ? new Material() : new Material(sharedMaterial)); }
+			get { return instance ?? (instance = new Material()); }
 			set { instance = value; }
 		}
-		public bool isVisible { get { return visible; } }
 		public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
 
 		/// <summary>Run by the host after LateUpdate: sends OnBecameVisible when any enabled camera sees the
