@@ -56,10 +56,12 @@ public class GoogleAnalyticsManager : SingletonMonoBehaviour<GoogleAnalyticsMana
 	public static string GetModel()
 	{
 		string model = "UnityEditor";
-		// AndroidJavaClass reads Build.MODEL, which works only on an Android player; the
-		// "UnityEditor" default is always overwritten.
-		var version = new AndroidJavaClass("android.os.Build");
-		model = version.GetStatic<string>("MODEL");
+		// AndroidJavaClass reads Build.MODEL, which works only on an Android player; elsewhere the
+		// "UnityEditor" default is sent.
+		if (Application.platform == RuntimePlatform.Android) {
+			var version = new AndroidJavaClass("android.os.Build");
+			model = version.GetStatic<string>("MODEL");
+		}
 		return model;
 	}
 }

@@ -16,15 +16,14 @@ public class AnalyticsTests : World {
 		Host.Frame();
 	}
 	static string Model() { return "Screen cd1=" + new AndroidJavaClass("android.os.Build").GetStatic<string>("MODEL"); }
+	// At run time an action's fields come from the graph; its editor-time Reset is not called.
 	static GoogleAnalyticsPushScreenAction Push(string screen) {
-		var a = new GoogleAnalyticsPushScreenAction();
-		a.Reset();
-		a.screen.Value = screen;
-		return a;
+		return new GoogleAnalyticsPushScreenAction { screen = screen };
 	}
 
 	[Fact]
 	public void SessionModelScreenAndEventAreLogged() {
+		Application.platform = RuntimePlatform.Android;
 		Build();
 		fsm = Make<PlayMakerFSM>("UI");
 		var screen = new GoogleAnalyticsScreenAction();
@@ -42,7 +41,7 @@ public class AnalyticsTests : World {
 	}
 
 	[Fact]
-	public void PopLogsTheScreenBeneathAndPushNeedsAnalytics() {
+	public void OffAndroidTheEditorModelIsSentAndPopLogsTheScreenBeneath() {
 		fsm = Make<PlayMakerFSM>("UI");
 		fsm.EnterState("Lost", Push("Lost"));
 		Build();
@@ -52,6 +51,6 @@ public class AnalyticsTests : World {
 		fsm.EnterState("Title", Push("Title"));
 		fsm.EnterState("Setting", Push("Setting"), screen);
 		for (int i = 0; i < 3; i++) { fsm.EnterState("Back", new GoogleAnalyticsPopScreenAction()); }
-		Assert.Equal(new[] { "StartSession", Model(), "Screen Title", "Screen Setting", "Screen Shop", "Screen Title" }, ga.hits);
+		Assert.Equal(new[] { "StartSession", "Screen cd1=UnityEditor", "Screen Title", "Screen Setting", "Screen Shop", "Screen Title" }, ga.hits);
 	}
 }

@@ -8,6 +8,7 @@ public class AndroidPluginTests : World {
 	public void ThePluginGivesItsFoldersAndCopiesAnAsset() {
 		string assets = Application.streamingAssetsPath, cache = Application.temporaryCachePath;
 		try {
+			Application.platform = RuntimePlatform.Android;
 			Application.streamingAssetsPath = Directory.CreateDirectory(Path.Combine(saveDir, "assets")).FullName;
 			Application.temporaryCachePath = Path.Combine(saveDir, "cache");
 			File.WriteAllText(Path.Combine(Application.streamingAssetsPath, "table.csv"), "a,b");

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's Android Java bridge. The device's Java side is not rebuilt: only
 // UnityPlayer.currentActivity, Build.MODEL (this machine's model) and the game's plug-in methods exist, doing
 // their work on this machine's folders; any other class, field or method throws as a missing Java member does.
+// Off Android (Application.platform) there is no Java side: making a Java object throws, as in the engine.
 using System;
 using System.IO;
 
@@ -15,6 +16,9 @@ namespace UnityEngine {
 		readonly string className;
 
 		public AndroidJavaObject(string className, params object[] args) {
+			if (Application.platform != RuntimePlatform.Android) {
+				throw new AndroidJavaException("No Java side on " + Application.platform + ": " + className);
+			}
 			if (className != Player && className != Build && className != Activity && className != Plugin) {
 				throw new AndroidJavaException("java.lang.ClassNotFoundException: " + className);
 			}
