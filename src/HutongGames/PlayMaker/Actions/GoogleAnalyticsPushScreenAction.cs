@@ -35,7 +35,7 @@ namespace HutongGames.PlayMaker.Actions
     [RequiredField]
     public FsmString screen;
 
-    static Stack<FsmString> stackScreen;
+    static Stack<FsmString> stackScreen = new Stack<FsmString>();
 
     public override void Reset()
     {
