@@ -10,11 +10,12 @@ public class RenderFrontThanNGUI : MonoBehaviour {
 	
 	void Start() {
 		// Accessing material creates a per-object copy; only direct children are updated, not
-		// deeper descendants.
+		// deeper descendants, and a child without a renderer is skipped.
 		this.renderer.material.renderQueue = this.renderQueue;
 
 		Transform trans = transform;
 		for (int i = 0; i < trans.childCount; i++) {
+			if (trans.GetChild(i).gameObject.renderer == null) { continue; }
 			trans.GetChild(i).gameObject.renderer.material.renderQueue = this.renderQueue;
 		}
 	}

@@ -33,8 +33,9 @@ public class EngineCallbackTests : World {
 			enemy = Make("Enemy", typeof(MeshRenderer), typeof(Rigidbody), typeof(AllTimeWakeup), typeof(BecameMonoBehaviour));
 			enemy.GetComponent<BecameMonoBehaviour>().behaviour = wakeup = enemy.GetComponent<AllTimeWakeup>();
 			front = Make("Front", typeof(MeshRenderer), typeof(RenderFrontThanNGUI));
+			Make("Group").transform.parent = front.transform;
 			Make("Child", typeof(MeshRenderer)).transform.parent = front.transform;
-			Make("Grandchild", typeof(MeshRenderer)).transform.parent = front.transform.GetChild(0);
+			Make("Grandchild", typeof(MeshRenderer)).transform.parent = front.transform.GetChild(1);
 			skin = Make("Skin", typeof(SkinnedMeshRenderer));
 			skin.GetComponent<SkinnedMeshRenderer>().localBounds = new Bounds(Vector3.one, new Vector3(2, 4, 6));
 			skin.AddComponent<OverrideSkinnedMeshBoundCenter>().setCenter = new Vector3(0, 3, 0);
