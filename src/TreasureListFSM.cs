@@ -481,7 +481,7 @@ public class TreasureListFSM : MonoBehaviour {
 				
 				result = Input.mousePosition;
 				
-			} else {
+			} else if (Input.touchCount > 0) {
 				
 				Touch touch = Input.touches[0];
 				result = touch.position;

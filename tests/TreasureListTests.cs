@@ -130,6 +130,13 @@ public class TreasureListTests : World {
 		Assert.Equal(0, Page());
 		Assert.Equal(0f, list.listPosition0.transform.localPosition.x, 0.01f);
 		Assert.Equal(new[] { "SHOW FINISH" }, fsm.Fsm.ReceivedEvents);
+		// A second finger joins the drag, then every finger lifts at once: the next touch ends it, the one after taps.
+		Finger(false, TouchPhase.Began, 0f, 1.5f);
+		Input.SetTouches(new Touch { phase = TouchPhase.Moved }, new Touch { phase = TouchPhase.Began });
+		Host.Frames(2);
+		Tap(false, 0f, 1.5f);
+		Tap(false, -7f, 4f);
+		Assert.Equal(new[] { "SHOW FINISH", "TOUCH BACK" }, fsm.Fsm.ReceivedEvents);
 	}
 
 	[Fact]
