@@ -173,7 +173,8 @@ public class TreasureListFSM : MonoBehaviour {
 		DisableButtons();
 		
 		CancelInvoke("SetCameraFar");
-		camera.farClipPlane = cameraFar;
+		// Null when hidden before SetCameraFar first ran; the far plane is then unchanged.
+		if (camera != null) { camera.farClipPlane = cameraFar; }
 		
 		Util.SingletonMonoBehaviour<GlobalSetting>.Instance.SetFPS(fps);
 
