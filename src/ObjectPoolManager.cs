@@ -28,11 +28,10 @@ public class ObjectPoolManager : MonoBehaviour {
 	List<PoolHolder> poolList;
 
 	void Awake() {
-		// Capacity is read before the fallback below, so a non-positive value still sizes the list
-		// from the raw field.
-		poolList = new List<PoolHolder>(this.maxCapacity);
+		// The fallbacks come first, so a non-positive capacity sizes the list with 10.
 		if (this.maxCapacity <= 0) { this.maxCapacity = 10; }
 		if (this.clearCount <= 0) { this.clearCount = 1; }
+		poolList = new List<PoolHolder>(this.maxCapacity);
 
 		foreach (PreloadPrefab preload in preloadPrefabs) {
 			for (int i = 0; i < preload.count; i++) {

@@ -86,5 +86,11 @@ public class PrefabTests : World {
 		Assert.False(first);
 		Assert.Contains(Debug.logged, l => l.Key == LogType.Warning && l.Value.Contains("Clear Active Object"));
 		Assert.Equal(2, pool.transform.childCount);
+		// A negative capacity falls back to 10, and the pool still wakes and preloads.
+		ObjectPoolManager fallback = Make<ObjectPoolManager>("Fallback", p => {
+			p.maxCapacity = -1;
+			p.preloadPrefabs = new[] { new ObjectPoolManager.PreloadPrefab { prefab = a, count = 1 } };
+		});
+		Assert.Equal((10, 1), (fallback.maxCapacity, fallback.transform.childCount));
 	}
 }
