@@ -10,8 +10,9 @@ public class InstantiateResourcesPrefab : MonoBehaviour {
 	void Awake() {
 		if (prefabPath == null) { Debug.LogError("Invalid prefab path."); return; }
 
-		// Returns null when the resource is missing, so the next line then throws.
+		// Returns null when the resource is missing; the error is logged there and nothing is placed.
 		GameObject obj = InstantiateResources(prefabPath);
+		if (obj == null) { return; }
 		Vector3 pos = obj.transform.localPosition;
 		Vector3 scale = obj.transform.localScale;
 		Quaternion rot = obj.transform.localRotation;
