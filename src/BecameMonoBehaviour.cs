@@ -22,7 +22,7 @@ public class BecameMonoBehaviour : MonoBehaviour {
 	{
 		if (enabled) {
 			
-			Debug.Log("BecameMonoBehaviour invisible obj: " + behaviour.name +"("+ behaviour.GetType().Name +")");
+			if (showLog) Debug.Log("BecameMonoBehaviour invisible obj: " + behaviour.name +"("+ behaviour.GetType().Name +")");
 			
 			behaviour.enabled = false;
 		}
@@ -32,7 +32,7 @@ public class BecameMonoBehaviour : MonoBehaviour {
 	{
 		if (enabled) {
 			
-			Debug.Log("BecameMonoBehaviour visible obj: " + behaviour.name +"("+ behaviour.GetType().Name +")");
+			if (showLog) Debug.Log("BecameMonoBehaviour visible obj: " + behaviour.name +"("+ behaviour.GetType().Name +")");
 			
 			behaviour.enabled = true;
 		}
