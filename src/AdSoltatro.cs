@@ -153,6 +153,9 @@ public class AdSoltatro : MonoBehaviour
               //スプライトを作成
               Sprite sp = Sprite.Create(tex, r, pivot);
 
+              // The replaced sprite and its texture are released, or every refresh would keep them.
+              if (images[i].sprite != null) { Destroy(images[i].sprite.texture); Destroy(images[i].sprite); }
+
               //スプライトを差し替え
               images[i].sprite = sp;
               // The colour was clear until now, and white makes the loaded icon visible.

@@ -115,6 +115,7 @@ public class AdTests : World {
 			Assert.Equal(new[] { 11, 12, 13, 14 }, images.Select(i => i.sprite.texture.width));
 			Assert.All(images, i => Assert.Equal(Color.white, i.color));
 			Sprite[] first = images.Select(i => i.sprite).ToArray();
+			Texture2D replaced = first[3].texture;
 
 			server.pages[Feed] = Icons(("", ""), ("2.png", "ftp://ads.example/b"), ("gone.png", "c"), ("5.png", "e"));
 			server.pages[Ads + "5.png"] = Png(20);
@@ -126,6 +127,7 @@ public class AdTests : World {
 			Assert.True(Logged("Invalid ad url."));
 			Assert.Equal(Color.clear, images[2].color);
 			Assert.Equal(20, images[3].sprite.texture.width);
+			Assert.False(first[3] || replaced);
 			for (int i = 0; i < 4; i++) { soltatro.gameObject.SendMessage("OnClickButton", i); }
 			Assert.Equal(new[] { Ads + "a", Ads + "b", Ads + "e" }, Application.openedURLs);
 
