@@ -105,6 +105,13 @@ public class AdSoltatro : MonoBehaviour
         else
         {
           var dict = Json.Deserialize(www.text) as Dictionary<string, object>;
+          // A body that is no object or has no icon entry is retried like a failed fetch.
+          if (dict == null || !dict.ContainsKey("icon"))
+          {
+            Debug.LogError("Invalid JSON");
+            time = INTERVAL;
+            continue;
+          }
 
           Dictionary<string, object> icon = (Dictionary<string, object>)dict ["icon"];
 
