@@ -85,8 +85,9 @@ public class ObjectPoolManager : MonoBehaviour {
 		}
 		if (noActiveCount < clearCount) {
 			Debug.LogWarning(TAG + ": Clear Active Object. count: " + (clearCount - noActiveCount));
-			// Not enough inactive objects, so active ones are evicted from the front of the list.
-			for (int i = 0; i < (clearCount - noActiveCount); i++) {
+			// Not enough inactive objects, so active ones are evicted from the front of the list,
+			// as many as there are.
+			for (int i = 0; i < (clearCount - noActiveCount) && poolList.Count > 0; i++) {
 				DestroyGameObject(poolList[0].obj);
 			}
 		}

@@ -92,5 +92,9 @@ public class PrefabTests : World {
 			p.preloadPrefabs = new[] { new ObjectPoolManager.PreloadPrefab { prefab = a, count = 1 } };
 		});
 		Assert.Equal((10, 1), (fallback.maxCapacity, fallback.transform.childCount));
+		// With all 10 in use, the 11th evicts them all, though clearCount (20) asks for more.
+		for (int i = 0; i < 11; i++) { fallback.GetGameObject(a); }
+		Host.RunSeconds(0.2f);
+		Assert.Equal(1, fallback.transform.childCount);
 	}
 }
