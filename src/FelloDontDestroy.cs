@@ -6,11 +6,11 @@ public class FelloDontDestroy : SingletonMonoBehaviour<FelloDontDestroy> {
 		// A second instance from a reloaded scene destroys itself so only the first survives scene
 		// loads.
 		if (!CheckInstance()) {
-			Destroy(base.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 
 		// 破棄されないように
-		DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 	}
 }

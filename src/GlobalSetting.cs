@@ -22,12 +22,12 @@ public class GlobalSetting : SingletonMonoBehaviour<GlobalSetting>
 	protected void Awake ()
 	{
 		if (!CheckInstance()) {
-			Destroy(base.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 		
 		// 破棄されないように
-		DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 
 		// デフォルトでフレームレート15に
 		QualitySettings.vSyncCount = 0;

@@ -13,12 +13,12 @@ public class GoogleAnalyticsManager : SingletonMonoBehaviour<GoogleAnalyticsMana
 	protected void Awake ()
 	{
 		if (!CheckInstance()) {
-			Destroy(base.gameObject);
+			Destroy(gameObject);
 			return;
 		}
 		
 		// 破棄されないように
-		DontDestroyOnLoad(base.gameObject);
+		DontDestroyOnLoad(gameObject);
 		
 		// セッション開始
 		googleAnalytics = GetComponent<GoogleAnalyticsV3>();
