@@ -644,9 +644,9 @@ public class SaveData : Util.SingletonMonoBehaviour<SaveData>
         // This is true only when every defined DropItem value is in the hold list. Extra stored
         // values outside the enum do not affect it, and HoldTreasure rebuilds the list for each
         // enum value.
-        foreach (object v in Enum.GetValues(typeof(DropItem)))
+        foreach (DropItem v in Enum.GetValues(typeof(DropItem)))
         {
-            if (!HoldTreasure((DropItem)v))
+            if (!HoldTreasure(v))
             {
                 check = false;
             }
@@ -661,17 +661,17 @@ public class SaveData : Util.SingletonMonoBehaviour<SaveData>
     {
         // The caches are cleared first, so the next read goes back to the file, which by then has
         // no keys, and every value returns to its default.
-        bootCount = default(int?);
-        playCount = default(int?);
-        successCount = default(int?);
-        failureCount = default(int?);
-        review = default(bool?);
-        incentive = default(bool?);
-        noticeOtherEnemy = default(bool?);
-        itemGiri = default(int?);
-        item5sec = default(int?);
-        holdTreasures = default(List<int>);
-        knowTreasures = default(List<int>);
+        bootCount = null;
+        playCount = null;
+        successCount = null;
+        failureCount = null;
+        review = null;
+        incentive = null;
+        noticeOtherEnemy = null;
+        itemGiri = null;
+        item5sec = null;
+        holdTreasures = null;
+        knowTreasures = null;
 
         // Deleting a key that is not there is allowed, because the getters already treat a missing
         // key as the default.
