@@ -159,7 +159,7 @@ public class CameraFSM : MonoBehaviour
         // right edge on right.x. For example, a width of 10 gives a center of right.x - 5.
         float distance = Vector3.Distance(rightv, leftv)/2f;
         Vector3 v = new Vector3(right.x - distance, transform.position.y, transform.position.z);
-        transform.transform.position = v;
+        transform.position = v;
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ public static class Utils
     public static string[][] ParceCSV(string str)
     {
         List<string[]> csvList = new List<string[]>();
-        string[] lines = str.ToString().Split('\n');
+        string[] lines = str.Split('\n');
         char[] charSeparators = new char[] { ',', '\t', ';' };
 
         for (int i = 0; i < lines.Length; i++)

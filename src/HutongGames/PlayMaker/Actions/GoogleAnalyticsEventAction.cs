@@ -21,7 +21,7 @@ namespace HutongGames.PlayMaker.Actions
       eventAction = new FsmString();
       eventLabel = new FsmString();
       // The value is optional and defaults to zero.
-      eventValue = (FsmInt)0;
+      eventValue = 0;
     }
 
     /// <summary>

@@ -8,8 +8,8 @@ namespace HutongGames.PlayMaker.Actions
   /// Pops the current screen and logs the one beneath it again, so going back reports the parent
   /// screen.
   /// </summary>
-  [TooltipAttribute("")]
-  [ActionCategoryAttribute("GoogleAnalytics")]
+  [Tooltip("")]
+  [ActionCategory("GoogleAnalytics")]
   public class GoogleAnalyticsPopScreenAction : FsmStateAction
   {
     public override void Reset()

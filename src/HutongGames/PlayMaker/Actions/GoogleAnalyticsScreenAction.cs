@@ -2,8 +2,8 @@ using UnityEngine;
 
 namespace HutongGames.PlayMaker.Actions
 {
-  [TooltipAttribute("")]
-  [ActionCategoryAttribute("GoogleAnalytics")]
+  [Tooltip("")]
+  [ActionCategory("GoogleAnalytics")]
   public class GoogleAnalyticsScreenAction : FsmStateAction
   {
     [RequiredField]
