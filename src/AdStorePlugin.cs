@@ -239,8 +239,7 @@ public class AdStorePlugin : MonoBehaviour
 	private static IntPtr getActibity(){
 		IntPtr clazz = AdStoreJNI.FindClass("com/unity3d/player/UnityPlayer");
 		int fieldID = AdStoreJNI.GetStaticFieldID(clazz, "currentActivity", "Landroid/app/Activity;");
-		IntPtr fieldValue = AdStoreJNI.GetStaticObjectField(clazz, fieldID);
-		return fieldValue;
+		return AdStoreJNI.GetStaticObjectField(clazz, fieldID);
 	}
 
 

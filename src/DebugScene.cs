@@ -119,8 +119,7 @@ public class DebugScene : MonoBehaviour {
 
 		// GUI.Toggle returns the clicked state, so a difference from the saved value means the
 		// user clicked this frame and the flag is flipped once.
-		bool temp = false;
-		temp = SingletonMonoBehaviour<SaveData>.Instance.Review;
+		bool temp = SingletonMonoBehaviour<SaveData>.Instance.Review;
 		if (temp != GUI.Toggle(new Rect(x, y+(height*9), width, height), temp, "Done Review"))
 		{
 			SingletonMonoBehaviour<SaveData>.Instance.Review = !SingletonMonoBehaviour<SaveData>.Instance.Review;

@@ -16,17 +16,14 @@ public class DriAndroidPlugin {
     }
 
     public static string GetExternalCacheDir() {
-        string strObj = driAndroidPlugin.Call<string>("getExternalCacheDir", activity);
-        return strObj;
+        return driAndroidPlugin.Call<string>("getExternalCacheDir", activity);
     }
 
     public static string GetExternalFilesDir() {
-        string strObj = driAndroidPlugin.Call<string>("getExternalFilesDir", activity);
-        return strObj;
+        return driAndroidPlugin.Call<string>("getExternalFilesDir", activity);
     }
 
     public static bool CopyAssetFile(string asset_file_name, string out_path) {
-        bool result = driAndroidPlugin.Call<bool>("copyAssetFile", activity, asset_file_name, out_path);
-        return result;
+        return driAndroidPlugin.Call<bool>("copyAssetFile", activity, asset_file_name, out_path);
     }
 }

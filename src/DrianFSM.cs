@@ -223,8 +223,7 @@ public class DrianFSM : MonoBehaviour {
 	
 	private int GetTimerResult()
 	{
-		int result = fsm.FsmVariables.GetFsmInt("result").Value;
-		return result;
+		return fsm.FsmVariables.GetFsmInt("result").Value;
 	}
 	
 	private void ResetPosition()

@@ -97,8 +97,7 @@ public class FrontUIFSM : MonoBehaviour {
 
 	private bool IsNotificationEnabled()
 	{
-		bool ret = felloPush.IsNotificationsEnabled();
-		return ret;
+		return felloPush.IsNotificationsEnabled();
 	}
 	
 	private void SetNotificationsEnabled(bool enabled)

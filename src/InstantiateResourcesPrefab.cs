@@ -38,7 +38,6 @@ public class InstantiateResourcesPrefab : MonoBehaviour {
 		// The path is relative to a Resources folder, without the file extension.
 		GameObject prefab = (GameObject)Resources.Load(path, typeof(GameObject));
 		if (prefab == null) { Debug.LogError("Instantiate prefab error."); return null; }
-		GameObject obj = (GameObject)Instantiate(prefab);
-		return obj;
+		return (GameObject)Instantiate(prefab);
 	}
 }

@@ -32,8 +32,7 @@ public class ReviewFSM : MonoBehaviour {
     private void ExecReview() {
 
         // ストアへ遷移
-        string url = null;
-        url = string.Format("market://details?id={0}", "com.dalrenix.duriantrain");
+        string url = string.Format("market://details?id={0}", "com.dalrenix.duriantrain");
         Application.OpenURL(url);
         Debug.Log("ExecReview url: " + url);
 

@@ -138,8 +138,7 @@ public static class Utils
     public static long NowMilliseconds()
     {
         long ticks = System.DateTime.Now.Ticks;
-        long milli = ticks / System.TimeSpan.TicksPerMillisecond;
-        return milli;
+        return ticks / System.TimeSpan.TicksPerMillisecond;
     }
     #region stream
     public static void Serialize<T>(System.IO.Stream s, T obj)
