@@ -100,8 +100,7 @@ public class GameScene : MonoBehaviour {
 	void Start()
 	{
 		SingletonMonoBehaviour<GlobalSetting>.Instance.SetFPS(GlobalSetting.FPS.Normal);
-		// -1 is SleepTimeout.NeverSleep, so the screen stays on during play.
-		SingletonMonoBehaviour<GlobalSetting>.Instance.SetSleepTime(-1);
+		SingletonMonoBehaviour<GlobalSetting>.Instance.SetSleepTime(SleepTimeout.NeverSleep);
 	}
 
 	void Update ()
@@ -133,9 +132,9 @@ public class GameScene : MonoBehaviour {
 		HutongGames.PlayMaker.FsmVariables variables = fsm.Fsm.Variables;
 
 		// 敵の種類
-		variables.GetFsmInt("ENEMY_TYPE_JK").Value = 0;
-		variables.GetFsmInt("ENEMY_TYPE_DRUNK").Value = 1;
-		variables.GetFsmInt("ENEMY_TYPE_CAT").Value = 2;
+		variables.GetFsmInt("ENEMY_TYPE_JK").Value = (int)EnemyType.Jk;
+		variables.GetFsmInt("ENEMY_TYPE_DRUNK").Value = (int)EnemyType.Drunk;
+		variables.GetFsmInt("ENEMY_TYPE_CAT").Value = (int)EnemyType.Cat;
 		
 		// カメラ
 		variables.GetFsmGameObject("gameCamera").Value = gameCamera.gameObject;
