@@ -41,13 +41,11 @@ public class FitScreenCollider : MonoBehaviour {
 	public void DoFit() {
 		Camera camera = Camera.main;
 		if (camera != null) {
-			// Viewport y 0 is the bottom, so these names are swapped vertically; only the
-			// distances are used.
-			Vector3 lefttop = camera.ViewportToWorldPoint(new Vector3(0, 0, 0));
-			Vector3 righttop = camera.ViewportToWorldPoint(new Vector3(1, 0, 0));
-			Vector3 leftbottom = camera.ViewportToWorldPoint(new Vector3(0, 1, 0));
-			float width = Vector3.Distance(lefttop, righttop);
-			float height = Vector3.Distance(lefttop, leftbottom);
+			Vector3 leftbottom = camera.ViewportToWorldPoint(new Vector3(0, 0, 0));
+			Vector3 rightbottom = camera.ViewportToWorldPoint(new Vector3(1, 0, 0));
+			Vector3 lefttop = camera.ViewportToWorldPoint(new Vector3(0, 1, 0));
+			float width = Vector3.Distance(leftbottom, rightbottom);
+			float height = Vector3.Distance(leftbottom, lefttop);
 			float depth = camera.farClipPlane - camera.nearClipPlane;
 			// Centers the box halfway along the clip depth, sized to the screen at viewport depth
 			// zero.
