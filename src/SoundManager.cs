@@ -9,7 +9,7 @@ using Util;
 public class SoundManager : SingletonMonoBehaviour<SoundManager>
 {
 	/// <summary>
-	/// The DEBU g_ sho w_ log.
+	/// Whether to write the debug logs.
 	/// </summary>
 	private static readonly bool DEBUG_SHOW_LOG = false;
 
@@ -44,27 +44,27 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	private Dictionary<Spine.AnimationState, string> skeletonAnimationNames;
 
 	/// <summary>
-	/// The event f ormat.
+	/// The event format.
 	/// </summary>
 	private static readonly string EVENT_FORMAT = "{0}+{1}+{2}";
 
 	/// <summary>
-	/// The WIL dcard.
+	/// The wildcard.
 	/// </summary>
 	private static readonly string WILDCARD = "*";
 
 	/// <summary>
-	/// The AN i m_ STAR t_ EVENT.
+	/// The animation start event.
 	/// </summary>
 	private static readonly string ANIM_START_EVENT = "Animation Start";
 
 	/// <summary>
-	/// The AN i m_ EN d_ EVENT.
+	/// The animation end event.
 	/// </summary>
 	private static readonly string ANIM_END_EVENT = "Animation End";
 
 	/// <summary>
-	/// The ANI m_ COMPLET e_ EVENT.
+	/// The animation complete event.
 	/// </summary>
 	private static readonly string ANIM_COMPLETE_EVENT = "Animation Complete";
 
@@ -192,7 +192,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	/// <summary>
 	/// 効果音を再生
 	/// </summary>
-	/// <param name="audioID">Audio I.</param>
+	/// <param name="audioID">Audio ID.</param>
 	public void PlaySE(string audioID)
 	{
 		if (DEBUG_SHOW_LOG) {
@@ -212,7 +212,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	/// <summary>
 	/// BGMを再生
 	/// </summary>
-	/// <param name="audioID">Audio I.</param>
+	/// <param name="audioID">Audio ID.</param>
 	public void PlayBGM(string audioID)
 	{
 		if (DEBUG_SHOW_LOG) {
@@ -247,7 +247,7 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	/// <summary>
 	/// BGMを停止
 	/// </summary>
-	/// <param name="audioID">Audio I.</param>
+	/// <param name="audioID">Audio ID.</param>
 	public void StopBGM(string audioID)
 	{
 		if (DEBUG_SHOW_LOG) {
@@ -274,12 +274,12 @@ public class SoundManager : SingletonMonoBehaviour<SoundManager>
 	}
 
 	/// <summary>
-	/// Gets the audio I.
+	/// Gets the audio ID.
 	/// </summary>
-	/// <returns>The audio I.</returns>
+	/// <returns>The audio ID.</returns>
 	/// <param name="state">State.</param>
 	/// <param name="trackIndex">Track index.</param>
-	/// <param name="e">E.</param>
+	/// <param name="e">Event name.</param>
 	private string GetAudioID(Spine.AnimationState state, int trackIndex, string e)
 	{
 		// Throws KeyNotFoundException when the state was never registered by ConvertSEEvents.

@@ -16,12 +16,12 @@ public class StoreAssets : IStoreAssets
 	}
 	
 	/// <summary>
-	/// The GI r i_ SHUTTE r_ PRODUC t_ ID.
+	/// The giri shutter product ID.
 	/// </summary>
 	private static readonly string GIRI_SHUTTER_PRODUCT_ID = "com.dalrenix.duriantrain.shutter";
 
 	/// <summary>
-	/// The GI r i_ SHUTTE r_ GOOD.
+	/// The giri shutter good.
 	/// </summary>
 	public static readonly VirtualGood GIRI_SHUTTER_GOOD = new SingleUseVG (
 		                                                      "Giri Giri Shutter", "<discription>", "giri_giri_shutter",
@@ -30,12 +30,12 @@ public class StoreAssets : IStoreAssets
 	                                                      );
 	
 	/// <summary>
-	/// The P m5_ PRODUC t_ ID.
+	/// The pm5 product ID.
 	/// </summary>
 	private static readonly string PM5_PRODUCT_ID = "com.dalrenix.duriantrain.1sec";
 
 	/// <summary>
-	/// The PM5_ GOOD.
+	/// The pm5 good.
 	/// </summary>
 	public static readonly VirtualGood PM5_GOOD = new SingleUseVG (
 		                                                      "Plus Minus 5sec", "<discription>", "pm5",

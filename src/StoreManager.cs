@@ -58,7 +58,7 @@ public class StoreManager : Util.SingletonMonoBehaviour<StoreManager>
 	}
 	
 	/// <summary>
-	/// Ons the destroy.
+	/// On destroy.
 	/// </summary>
 	void OnDestroy()
 	{
@@ -95,7 +95,7 @@ public class StoreManager : Util.SingletonMonoBehaviour<StoreManager>
 	}
 
 	/// <summary>
-	/// Ons the unexpected error in store.
+	/// On an unexpected error in the store.
 	/// </summary>
 	/// <param name="message">Message.</param>
 	public void OnUnexpectedErrorInStore(string message)
@@ -139,7 +139,7 @@ public class StoreManager : Util.SingletonMonoBehaviour<StoreManager>
 	}
 
 	/// <summary>
-	/// Ons the restore transactions finished.
+	/// On restore transactions finished.
 	/// </summary>
 	/// <param name="success">If set to <c>true</c> success.</param>
 	public void OnRestoreTransactionsFinished(bool success)
