@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 17 (AdIF, AdManager, GameFeatObserver), 18 (AdSoltatro icon ads) and 19 (AdStorePlugin).</summary>
+/// <summary>AdIF, AdManager and GameFeatObserver, the AdSoltatro icon ads, and AdStorePlugin.</summary>
 public class AdTests : World {
 	const string Ads = "http://ads.example/", Feed = Ads + "geticon.php?p=13";
 	AdSoltatro soltatro;

@@ -2,7 +2,7 @@ using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 20: GoogleAnalyticsManager and the analytics FSM actions.</summary>
+/// <summary>GoogleAnalyticsManager and the analytics FSM actions.</summary>
 public class AnalyticsTests : World {
 	GoogleAnalyticsV3 ga;
 	PlayMakerFSM fsm;

@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 29: DriAndroidPlugin's static calls.</summary>
+/// <summary>DriAndroidPlugin's static calls.</summary>
 public class AndroidPluginTests : World {
 	[Fact]
 	public void ThePluginGivesItsFoldersAndCopiesAnAsset() {

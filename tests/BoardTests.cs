@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 6, 7: the mission board's and the result board's digit attachments.</summary>
+/// <summary>The mission board's and the result board's digit attachments.</summary>
 public class BoardTests : World {
 	[Fact]
 	public void TheMissionBoardShowsTimeAndRangeFromTheFsmNamedFsm() {

@@ -3,7 +3,7 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 9: the game camera (CameraFSM).</summary>
+/// <summary>The game camera (CameraFSM).</summary>
 public class CameraTests : World {
 	CameraFSM cameraFsm;
 	GameObject drian, train;

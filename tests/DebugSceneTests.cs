@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 23: the debug screen, clicked through its GUI.</summary>
+/// <summary>The debug screen, clicked through its GUI.</summary>
 public class DebugSceneTests : World {
 	/// <summary>The debug scene with the kept objects as the game has them; a success always drops Item_03.</summary>
 	static void Open() {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 27: BecameMonoBehaviour, CollisionDelegate, AllTimeWakeup, RenderFrontThanNGUI,
+/// <summary>BecameMonoBehaviour, CollisionDelegate, AllTimeWakeup, RenderFrontThanNGUI,
 /// OverrideSkinnedMeshBoundCenter.</summary>
 public class EngineCallbackTests : World {
 	readonly List<string> calls = new();

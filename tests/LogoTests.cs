@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 1: the logo sequence.</summary>
+/// <summary>The logo sequence.</summary>
 public class LogoTests : World {
 	[Fact]
 	public void LogoFadesInHoldsFadesOutThenLoadsTheTitle() {

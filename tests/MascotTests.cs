@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 10: the mascot (PlayerFSM) while its FSM stays in one state.</summary>
+/// <summary>The mascot (PlayerFSM) while its FSM stays in one state.</summary>
 public class MascotTests : World {
 	PlayerFSM okome;
 	PlayMakerFSM serif;

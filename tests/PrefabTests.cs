@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 25: InstantiatePrefab, InstantiateResourcesPrefab, ObjectPoolManager.</summary>
+/// <summary>InstantiatePrefab, InstantiateResourcesPrefab, ObjectPoolManager.</summary>
 public class PrefabTests : World {
 	/// <summary>Counts the Start calls that reach a pooled copy.</summary>
 	class Probe : MonoBehaviour {

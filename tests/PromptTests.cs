@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 14 and 15: the review and share prompts.</summary>
+/// <summary>The review and share prompts.</summary>
 public class PromptTests : World {
 	static ReviewFSM Review() {
 		Make<SaveData>("SaveData");

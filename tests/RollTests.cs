@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 8: the roll to the target train (DrianFSM).</summary>
+/// <summary>The roll to the target train (DrianFSM).</summary>
 public class RollTests : World {
 	DrianFSM drian;
 	readonly List<(float time, string name)> started = new List<(float, string)>();

@@ -3,7 +3,7 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 3, 4, 5: the round's set-up and loading, the mission and its conditions, the treasure drop.</summary>
+/// <summary>The round's set-up and loading, the mission and its conditions, the treasure drop.</summary>
 public class RoundTests : World {
 	GameObject root, hidden;
 	GameObject[] delayed;

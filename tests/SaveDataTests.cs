@@ -4,7 +4,7 @@ using HutongGames.PlayMaker;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 11: SaveData on the save file and SaveDataIF as the FSMs call it.</summary>
+/// <summary>SaveData on the save file and SaveDataIF as the FSMs call it.</summary>
 public class SaveDataTests : World {
 	static GameObject Scene() {
 		GameObject go = null;

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static FitScreen;
 
-/// <summary>Job 26: FitScreen, FitScreenCollider, FollowGameObject, FollowOtherCamera, ChangeLayer.</summary>
+/// <summary>FitScreen, FitScreenCollider, FollowGameObject, FollowOtherCamera, ChangeLayer.</summary>
 public class ScreenFitTests : World {
 	Camera main;
 

@@ -6,7 +6,7 @@ using Util;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/// <summary>Job 24: GlobalSetting and every SingletonMonoBehaviour.</summary>
+/// <summary>GlobalSetting and every SingletonMonoBehaviour.</summary>
 public class SettingsTests : World {
 	[Fact]
 	public void FpsSetsTheFrameRateAndSleepTimeIsRestored() {

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 22: sound (SoundIF, SoundManager and its Spine SE table).</summary>
+/// <summary>Sound (SoundIF, SoundManager and its Spine SE table).</summary>
 public class SoundTests : World {
 	GameObject soundIF, manager;
 

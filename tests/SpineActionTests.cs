@@ -4,7 +4,7 @@ using HutongGames.PlayMaker.Actions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 21: the Spine FSM actions on the owner's skeleton.</summary>
+/// <summary>The Spine FSM actions on the owner's skeleton.</summary>
 public class SpineActionTests : World {
 	PlayMakerFSM fsm, target;
 	SkeletonAnimation spine;

@@ -3,7 +3,7 @@ using Soomla.Store;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 12 and 13: PurchaseFSM -> StoreManager -> the store, and UsedItemFSM.</summary>
+/// <summary>PurchaseFSM -> StoreManager -> the store, and UsedItemFSM.</summary>
 public class StoreTests : World {
 	static PurchaseFSM Scene() {
 		PurchaseFSM purchase = null;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 2: the title screen (FrontUIFSM).</summary>
+/// <summary>The title screen (FrontUIFSM).</summary>
 public class TitleTests : World {
 	[Fact]
 	public void SlotsScrollLinkAndPushSwitch() {

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 16: the treasure list (TreasureListFSM).</summary>
+/// <summary>The treasure list (TreasureListFSM).</summary>
 public class TreasureListTests : World {
 	TreasureListFSM list;
 	PlayMakerFSM fsm;

@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 28 (Utils), 30 (iOSUtils) and 31 (DebugUtils.Assert).</summary>
+/// <summary>Utils, iOSUtils and DebugUtils.Assert.</summary>
 public class UtilsTests : World {
 	[Fact]
 	public void EveryStreamWriteReadPairRoundTrips() {
